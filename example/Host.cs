@@ -40,13 +40,13 @@ public class Host
     /// </summary>
     public void Run(string command) {
         string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        string name = words.Length > 1 ? words[1] : "";
-        if (words.Length == 2 && words[0] == "wait" && float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) {
+        string argument = words.Length > 1 ? words[1] : "";
+        if (words.Length == 2 && words[0] == "wait" && float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) {
             for (int frame = 0; frame < Math.Round(seconds / frameSeconds) && !Engine.hasQuit; frame++) {
                 Frame(new Touch[0], KeyCode.None);
             }
         }
-        else if (words.Length == 4 && words[0] == "touch" && touchPhases.TryGetValue(name, out TouchPhase phase)
+        else if (words.Length == 4 && words[0] == "touch" && touchPhases.TryGetValue(argument, out TouchPhase phase)
                 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
                 && float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) {
             Touch touch = new Touch { position = new Vector2(x, y), phase = phase };
@@ -58,14 +58,14 @@ public class Host
             lastTouchSeconds = runSeconds + frameSeconds;
             Frame(new[] { touch }, KeyCode.None);
         }
-        else if (words.Length == 2 && words[0] == "key" && name == "escape") {
+        else if (words.Length == 2 && words[0] == "key" && argument == "escape") {
             Frame(new Touch[0], KeyCode.Escape);
         }
-        else if (words.Length == 2 && words[0] == "click" && Scenes.buttons.TryGetValue(name, out Action click)) {
+        else if (words.Length == 2 && words[0] == "click" && Scenes.buttons.TryGetValue(argument, out Action click)) {
             click();
             Frame(new Touch[0], KeyCode.None);
         }
-        else if (words.Length == 3 && words[0] == "slide" && Scenes.sliders.TryGetValue(name, out Action<int> slide)
+        else if (words.Length == 3 && words[0] == "slide" && Scenes.sliders.TryGetValue(argument, out Action<int> slide)
                 && int.TryParse(words[2], out int value) && value >= 0 && value <= 10) {
             slide(value);
             Frame(new Touch[0], KeyCode.None);

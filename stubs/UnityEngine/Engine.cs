@@ -220,9 +220,11 @@ namespace UnityEngine
                     bool overlapping = Overlap(a.transform, b.transform);
                     if (overlapping && contacts.Add((a, b))) {
                         Tell(a, b, "OnTriggerEnter2D");
+                        Tell(b, a, "OnTriggerEnter2D");
                     }
                     else if (!overlapping && contacts.Remove((a, b))) {
                         Tell(a, b, "OnTriggerExit2D");
+                        Tell(b, a, "OnTriggerExit2D");
                     }
                 }
             }
@@ -234,12 +236,10 @@ namespace UnityEngine
                 && Mathf.Abs(a.position.y - b.position.y) * 2 < a.localScale.y + b.localScale.y;
         }
 
-        private static void Tell(Collider2D a, Collider2D b, string message) {
-            foreach (MonoBehaviour behaviour in a.gameObject.components.FindAll(component => component is MonoBehaviour)) {
-                behaviour.SendMessage(message, b);
-            }
-            foreach (MonoBehaviour behaviour in b.gameObject.components.FindAll(component => component is MonoBehaviour)) {
-                behaviour.SendMessage(message, a);
+        // The behaviours on the receiver's object get the message with the other collider.
+        private static void Tell(Collider2D receiver, Collider2D other, string message) {
+            foreach (MonoBehaviour behaviour in receiver.gameObject.components.FindAll(component => component is MonoBehaviour)) {
+                behaviour.SendMessage(message, other);
             }
         }
     }
