@@ -65,8 +65,8 @@ public class Host
             click();
             Frame(new Touch[0], KeyCode.None);
         }
-        else if (words.Length == 3 && words[0] == "slide" && Scenes.sliders.TryGetValue(argument, out Action<int> slide)
-                && int.TryParse(words[2], out int value) && value >= 0 && value <= 10) {
+        else if (words.Length == 3 && words[0] == "slide" && Scenes.sliders.TryGetValue(argument, out Action<float> slide)
+                && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float value) && value >= 0 && value <= 10) {
             slide(value);
             Frame(new Touch[0], KeyCode.None);
         }

@@ -15,7 +15,7 @@ public static class Scenes
     /// and slide commands take.
     /// </summary>
     public static Dictionary<string, Action> buttons = new Dictionary<string, Action>();
-    public static Dictionary<string, Action<int>> sliders = new Dictionary<string, Action<int>>();
+    public static Dictionary<string, Action<float>> sliders = new Dictionary<string, Action<float>>();
 
     public static void Register() {
         SceneManager.RegisterScene("MenuScene", BuildMenuScene);

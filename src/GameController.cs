@@ -228,6 +228,8 @@ public class GameController: MonoBehaviour
     //Return to the menu when the back key is pressed.
     void CheckForGameExit() {
         if (Input.GetKeyDown(KeyCode.Escape)) {
+            // The in-game settings may have paused time; the menu and the next game run unpaused.
+            Time.timeScale = 1f;
             MenuController.GetInstance().BackToMenu();
         }
     }

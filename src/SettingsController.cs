@@ -86,8 +86,8 @@ public class SettingsController: MonoBehaviour
 
         if (musicVolSlider != null) {
             //Assume slider state is 0 to 10, so divide by 10 to ensure slider won't be set to 10x its state.
-            this.musicVolSlider.SetValue(musicVolume / 10);
-            this.effectsVolSlider.SetValue(effectsVolume / 10);
+            this.musicVolSlider.SetValue(musicVolume / 10f);
+            this.effectsVolSlider.SetValue(effectsVolume / 10f);
         }
         ChangeMusicVolume(musicVolume);
         ChangeEffectsVolume(effectsVolume);

@@ -17,11 +17,11 @@ public class SettingsSliderController: MonoBehaviour
     }
 
     public int GetValue() {
-        // The cast applies before the multiply, so a slider value of 7.6 returns 70.
-        return (int) slider.value * 10;
+        // Scaled before the cast, so a slider value of 7.6 returns 76, as shown.
+        return (int) (slider.value * 10);
     }
 
-    public void SetValue(int value) {
+    public void SetValue(float value) {
         this.slider.value = value;
         this.OnValueChanged();
     }

@@ -56,16 +56,16 @@ public class GameTests : IDisposable
 
     [Fact]
     public void SlidersSetTheVolumesWhichSaveKeepsAndCancelRestoresAndInGameSettingsPauseTime() {
-        Run("wait 0.1", "click settings", "slide music 3", "slide effects 6");
+        Run("wait 0.1", "click settings", "slide music 3.5", "slide effects 6");
         Assert.Contains("animation: AnimationPanel ClickedSettings = True", output.ToString());
-        Assert.Equal(0.3f, Volume("Music"), 3);
+        Assert.Equal(0.35f, Volume("Music"), 3);
         Assert.Contains("sound: Settings at volume 0.6, pitch 1", output.ToString());
         Run("click save", "click settings", "slide music 9", "click cancel");
-        Assert.Equal(0.3f, Volume("Music"), 3);
-        Assert.Equal(3, Find("MusicSlider").GetComponent<Slider>().value);
+        Assert.Equal(0.35f, Volume("Music"), 3);
+        Assert.Equal(3.5f, Find("MusicSlider").GetComponent<Slider>().value);
 
         Run("click play", "wait 0.1");
-        Assert.Equal(0.3f, Volume("Music"), 3);
+        Assert.Equal(0.35f, Volume("Music"), 3);
         Assert.Equal(0.6f, Volume("ScoreAudio"), 3);
         Run("click settings", "slide effects 2");
         Assert.Equal(0f, Time.timeScale);
@@ -167,7 +167,8 @@ public class GameTests : IDisposable
 
     [Fact]
     public void BackKeyInTheGameReturnsToTheMenuAndRetryStartsAFreshGame() {
-        Run("click play", "key escape");
+        // The back key also leaves the paused in-game settings, and the next game runs.
+        Run("click play", "click settings", "key escape");
         Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
         Run("click play");
         WaitUntil(() => Find("Heart3").GetComponent<Image>().color.a < 1);
