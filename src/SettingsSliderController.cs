@@ -12,8 +12,8 @@ public class SettingsSliderController: MonoBehaviour
 
     private float currentValue;
     public void OnValueChanged() {
-        float currentValue = slider.value * 10; 
-        sliderValueText.text = (currentValue).ToString();
+        currentValue = slider.value * 10; 
+        sliderValueText.text = currentValue.ToString();
     }
 
     public int GetValue() {
